@@ -1,0 +1,7 @@
+namespace Xna.Common.Core.Interfaces
+{
+    public interface IEventListener<T>
+    {
+        void OnEvent(T myEvent);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Xna.Common.UI.Interfaces
+{
+    public interface IUIElement
+    {
+    }
+}
