@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Media;
-using Xna.Common.Core.Enums;
 using Xna.Common.Core.Events;
 using Xna.Common.Core.Interfaces;
 
@@ -19,6 +18,16 @@ namespace HeartBEATBoxV
     {
         None,
         PlayCray = 1,
+    }
+
+    /// <summary>
+    /// The soundType a PlaySFX event carries: Melodic plays the cray sound its soundId names,
+    /// Horn plays checkyourself.
+    /// </summary>
+    enum PlaySoundType
+    {
+        Melodic = 1,
+        Horn = 2,
     }
 
     /// <summary>
@@ -185,14 +194,14 @@ namespace HeartBEATBoxV
         {
             // The event is cast on its Id alone. An event whose Id says PLAY_MUSIC or PLAY_SFX but
             // is of another type gives null and throws below.
-            var systemEventId = (GameSystemEvents)myEvent.Id;
+            var systemEventId = (SystemEventsEnum)myEvent.Id;
             switch (systemEventId)
             {
-                case GameSystemEvents.PLAY_MUSIC:
+                case SystemEventsEnum.PlayMusic:
                     var playMusicEvent = myEvent as SystemEvents.PlayMusic;
                     PlayMusic((int)playMusicEvent.trackId);
                     break;
-                case GameSystemEvents.PLAY_SFX:
+                case SystemEventsEnum.PlaySFX:
                     var playSFXEvent = myEvent as SystemEvents.PlaySFX;
                     if(playSFXEvent.soundType == 1)
                     {

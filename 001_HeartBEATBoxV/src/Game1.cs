@@ -6,11 +6,8 @@ using Microsoft.Xna.Framework.Input;
 using Xna.Common.Core.Input;
 using Xna.Common.Core.Interfaces;
 using Xna.Common.Core.Managers;
-using Xna.Common.Core.Assets;
-using Xna.Common.Core.Enums;
 using Xna.Common.Core.Events;
 using Xna.Common.Core.Graphics;
-using Xna.Common.Core.Persistence;
 using Microsoft.Xna.Framework.Input.Touch;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
@@ -333,6 +330,7 @@ namespace HeartBEATBoxV
             m_StateMachine.Update(gameTime, m_InputState);
                         
             m_ColorFlash.Update(gameTime);
+            m_AudioManager.Update(gameTime);
 
             // Queued events are dispatched after the states update, so a state change raised this
             // frame takes effect before the next frame's update.

@@ -1,4 +1,3 @@
-using Xna.Common.Core.Sound;
 
 namespace HeartBEATBoxV
 {

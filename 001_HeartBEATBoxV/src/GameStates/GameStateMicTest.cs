@@ -67,8 +67,8 @@ namespace HeartBEATBoxV.GameStates
             m_Microphone = Microphone.Default;
             if(m_Microphone != null && (inputState.KeyboardState.JustPressed(Keys.Enter)))
             {
-                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)GameObjects.Game);
-                e.DestinationGameState = (int)GameStates.MainMenu;
+                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>(-2, true);
+                e.DestinationGameState = (int)ValidGameStates.MainMenuScreen;
             }
 
         }
@@ -86,7 +86,7 @@ namespace HeartBEATBoxV.GameStates
                 //Play a sfx to fit the situation
                 if (!playedSFX)
                 {
-                    var sfxE = m_SequencedEventManager.RaiseEvent<SystemEvents.PlaySFX>((int)GameObjects.Logic);
+                    var sfxE = m_SequencedEventManager.RaiseEvent<SystemEvents.PlaySFX>(-5, true);
                     sfxE.soundType = (int)PlaySoundType.Horn;
                     playedSFX = true;
                 }
@@ -100,7 +100,7 @@ namespace HeartBEATBoxV.GameStates
                     var rand = new Random();
                     // Next's upper bound is exclusive, so the sound id is between 1 and 11.
                     var rand2 = rand.Next(1, 12);
-                    var sfxE = m_SequencedEventManager.RaiseEvent<SystemEvents.PlaySFX>((int)GameObjects.Logic);
+                    var sfxE = m_SequencedEventManager.RaiseEvent<SystemEvents.PlaySFX>(-5, true);
                     sfxE.soundType = (int)PlaySoundType.Melodic;
                     sfxE.soundId = rand2;
                     playedSFX = true;

@@ -66,14 +66,14 @@ namespace HeartBEATBoxV.GameStates
         {
             if (inputState.KeyboardState.JustPressed(Keys.Escape))
             {
-                var f = m_SequencedEventManager.RaiseEvent<SystemEvents.QuitGame>((int)GameObjects.Graphics);
+                var f = m_SequencedEventManager.RaiseEvent<SystemEvents.QuitGame>(-1, true);
             }
 
-            // Enter goes on to the DeviceFail state rather than retrying, and Escape quits.
+            // Enter goes on to the MicTest (device check) state rather than retrying, and Escape quits.
             if (inputState.KeyboardState.JustPressed(Keys.Enter))
             {
-                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)GameObjects.Game);
-                e.DestinationGameState = (int)GameStates.DeviceFail;
+                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>(-2, true);
+                e.DestinationGameState = (int)ValidGameStates.MicTest;
             }
         }
 

@@ -66,8 +66,8 @@ namespace HeartBEATBoxV.GameStates
             //If the video has stopped playing move on to the speech check
             else if (videoPlayer.State == MediaState.Stopped)
             {
-                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)GameObjects.Game);
-                e.DestinationGameState = (int)GameStates.PlaySpeechCheck;
+                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>(-2, true);
+                e.DestinationGameState = (int)ValidGameStates.BattleA;
                 // Returning here stops the Enter check below from raising a second state change in
                 // the same frame.
                 return;
@@ -75,8 +75,8 @@ namespace HeartBEATBoxV.GameStates
             // Enter skips the video; this can fire in the same frame as the first Play call.
             if (inputState.KeyboardState.JustPressed(Keys.Enter))
             {
-                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)GameObjects.Game);
-                e.DestinationGameState = (int)GameStates.PlaySpeechCheck;
+                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>(-2, true);
+                e.DestinationGameState = (int)ValidGameStates.BattleA;
             }
 
         }

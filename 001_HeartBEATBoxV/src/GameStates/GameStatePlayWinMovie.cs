@@ -10,7 +10,6 @@ using Xna.Common.Core.Input;
 using Xna.Common.Core.Events;
 using Xna.Common.Core.Interfaces;
 using Xna.Common.UI;
-using Xna.Common.UI.View;
 using Xna.Common.UI.Interfaces;
 
 namespace HeartBEATBoxV.GameStates

@@ -11,7 +11,6 @@ using Xna.Common.Core.Events;
 using Xna.Common.Core.Interfaces;
 
 using Xna.Common.UI;
-using Xna.Common.UI.View;
 using Xna.Common.UI.Interfaces;
 
 namespace HeartBEATBoxV.GameStates
@@ -304,10 +303,9 @@ namespace HeartBEATBoxV.GameStates
                 }
                 else
                 {
-                    // Frames 3 to 5 map back to columns 0 to 2, and both branches currently draw
-                    // m_playerTexture.
-                    Rectangle playerRect = new Rectangle((playerFrame - 3) * (m_playerTexture.Width / 3), 0, m_playerTexture.Width / 3, m_playerTexture.Height);
-                    m_SpriteBatch.Draw(m_playerTexture, new Rectangle(760, 110, m_playerTexture.Width / 3, m_playerTexture.Height), playerRect, Color.White);
+                    // Frames 3 to 5 map back to columns 0 to 2 of the second strip.
+                    Rectangle playerRect = new Rectangle((playerFrame - 3) * (m_playerTexture2.Width / 3), 0, m_playerTexture2.Width / 3, m_playerTexture2.Height);
+                    m_SpriteBatch.Draw(m_playerTexture2, new Rectangle(760, 110, m_playerTexture2.Width / 3, m_playerTexture2.Height), playerRect, Color.White);
 
 
                 }

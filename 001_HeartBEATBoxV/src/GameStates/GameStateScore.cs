@@ -9,7 +9,6 @@ using Xna.Common.Core.Input;
 using Xna.Common.Core.Events;
 using Xna.Common.Core.Interfaces;
 using Xna.Common.UI;
-using Xna.Common.UI.View;
 using Xna.Common.UI.Interfaces;
 
 namespace HeartBEATBoxV.GameStates
@@ -74,7 +73,7 @@ namespace HeartBEATBoxV.GameStates
                     craycounter = 0;
                     // Sound effect
                     var smg = m_SequencedEventManager.RaiseEvent<SystemEvents.PlaySFX>(-5, true);
-                    smg.soundType = (int)CrowdSounds.Boo;
+                    smg.soundType = (int)PlaySoundType.Melodic;
                     // n goes from 1 to 11, giving one sound id per 2.5 s step, which is about 27.5
                     // s before the change.
                     smg.soundId = n;
