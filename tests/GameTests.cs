@@ -73,7 +73,7 @@ namespace HeartBEATBoxV.Tests
             {
                 Assert.Equal("GameStateNoSpeech", game.State);
                 game.Press(Keys.Escape);
-                Assert.True(game.Exiting);
+                Assert.True(game.ExitRequested);
             }
         }
 
@@ -110,7 +110,7 @@ namespace HeartBEATBoxV.Tests
             {
                 game.Press(Keys.Enter);
                 game.Press(Keys.Escape);
-                Assert.True(game.Exiting);
+                Assert.True(game.ExitRequested);
             }
         }
 
@@ -160,6 +160,18 @@ namespace HeartBEATBoxV.Tests
                     Thread.Sleep(200);
                 });
                 Assert.Equal(0, game.Player.CurrentRapPhrase);
+            }
+        }
+
+        [Fact]
+        public void RapBattleDrawsThePlayersLastThreeFramesFromTheSecondStrip()
+        {
+            using (var game = StartBattle())
+            {
+                var state = TestGame.Get<object>(TestGame.Get<object>(game, "m_StateMachine"), "m_CurrentState");
+                game.Step(1500);
+                game.StepUntil(() => TestGame.Get<int>(state, "playerFrame") == 3);
+                Assert.Equal(new Color(224, 192, 96), game.Pixels(new Rectangle(800, 300, 1, 1))[0]);
             }
         }
 
@@ -249,7 +261,7 @@ namespace HeartBEATBoxV.Tests
 
                 game.Events.RaiseEvent<QuitGame>(-1, true);
                 game.Step(16);
-                Assert.True(game.Exiting);
+                Assert.True(game.ExitRequested);
             }
         }
 

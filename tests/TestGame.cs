@@ -102,7 +102,7 @@ namespace HeartBEATBoxV.Tests
             get { return Get<Player>(this, "m_Player"); }
         }
 
-        public bool Exiting
+        public bool ExitRequested
         {
             get { return Get<bool>(this, "_shouldExit"); }
         }
