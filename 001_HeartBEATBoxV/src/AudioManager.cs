@@ -192,7 +192,7 @@ namespace HeartBEATBoxV
 		}
         public void OnEvent(IEvent myEvent)
         {
-            // The event is cast on its Id alone. An event whose Id says PLAY_MUSIC or PLAY_SFX but
+            // The event is cast on its Id alone. An event whose Id says PlayMusic or PlaySFX but
             // is of another type gives null and throws below.
             var systemEventId = (SystemEventsEnum)myEvent.Id;
             switch (systemEventId)

@@ -69,7 +69,8 @@ namespace HeartBEATBoxV.GameStates
                 var f = m_SequencedEventManager.RaiseEvent<SystemEvents.QuitGame>(-1, true);
             }
 
-            // Enter goes on to the MicTest (device check) state rather than retrying, and Escape quits.
+            // Enter goes on to the MicTest (device check) state rather than retrying, and Escape
+            // quits.
             if (inputState.KeyboardState.JustPressed(Keys.Enter))
             {
                 var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>(-2, true);
