@@ -168,7 +168,7 @@ namespace HeartBEATBoxV.Tests
         {
             using (var game = StartBattle())
             {
-                var state = TestGame.Get<object>(TestGame.Get<object>(game, "m_StateMachine"), "m_CurrentState");
+                var state = game.CurrentState;
                 game.Step(1500);
                 game.StepUntil(() => TestGame.Get<int>(state, "playerFrame") == 3);
                 Assert.Equal(new Color(224, 192, 96), game.Pixels(new Rectangle(800, 300, 1, 1))[0]);

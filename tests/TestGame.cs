@@ -87,9 +87,14 @@ namespace HeartBEATBoxV.Tests
             return (T)field.GetValue(owner is Type ? null : owner);
         }
 
+        public GameStateBase CurrentState
+        {
+            get { return Get<GameStateBase>(Get<StateMachine>(this, "m_StateMachine"), "m_CurrentState"); }
+        }
+
         public string State
         {
-            get { return Get<GameStateBase>(Get<StateMachine>(this, "m_StateMachine"), "m_CurrentState").GetType().Name; }
+            get { return CurrentState.GetType().Name; }
         }
 
         public SequencedEventManager<IEvent> Events
