@@ -201,21 +201,26 @@ namespace HeartBEATBoxV.Tests
         }
 
         [Fact]
-        public void AMouseClickCountsOnTheFrameTheButtonGoesDownAndTouchComesFirst()
+        public void AClickCountsOnItsFirstFrameADragGivesItsDeltaAndTouchComesFirst()
         {
             var input = new InputState();
             var held = new MouseState(300, 200, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
+            var dragged = new MouseState(340, 200, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
 
             input.Update(new TouchCollection(), held, new KeyboardState(), 2f);
             Assert.Equal(ButtonState.Pressed, input.MouseState.LeftButton);
             Assert.Equal(150, input.MouseState.X);
-            input.Update(new TouchCollection(), held, new KeyboardState(), 2f);
+            Assert.Equal(0f, input.MouseState.DeltaX);
+            input.Update(new TouchCollection(), dragged, new KeyboardState(), 2f);
             Assert.Equal(ButtonState.Released, input.MouseState.LeftButton);
+            Assert.Equal(20f, input.MouseState.DeltaX);
 
             var touch = new TouchCollection(new[] { new TouchLocation(1, TouchLocationState.Pressed, new Vector2(40, 60)) });
             input.Update(touch, held, new KeyboardState(), 2f);
             Assert.Equal(ButtonState.Pressed, input.MouseState.LeftButton);
             Assert.Equal(new Point(20, 30), new Point(input.MouseState.X, input.MouseState.Y));
+            input.Update(new TouchCollection(new[] { new TouchLocation(1, TouchLocationState.Moved, new Vector2(50, 60)) }), held, new KeyboardState(), 2f);
+            Assert.Equal(ButtonState.Released, input.MouseState.LeftButton);
         }
 
         private class CountingRandomizer : IRandomizer

@@ -25,10 +25,11 @@ namespace Xna.Common.Input
 
         /// <summary>
         /// Touch takes priority: the first touch sets the position and button, and the method
-        /// returns before the mouse is read or lastFrame is updated.
+        /// returns before the mouse position and button are read.
         /// </summary>
         public void Update(TouchCollection touchCollection, MouseState ms, float scaleFactor)
         {
+            lastFrame = thisFrame;
             thisFrame = ms;
 
             LastX = X;
@@ -46,12 +47,12 @@ namespace Xna.Common.Input
                 X = (int)(t.Position.X / scaleFactor);
                 Y = (int)(t.Position.Y / scaleFactor);
 
+                // Only the frame the touch begins counts as pressed, as with the mouse button.
                 if (t.State == TouchLocationState.Pressed)
                 {
                     LeftButton = ButtonState.Pressed;
                 }
-
-                if (t.State == TouchLocationState.Released)
+                else
                 {
                     LeftButton = ButtonState.Released;
                 }
@@ -74,9 +75,6 @@ namespace Xna.Common.Input
                          ButtonState.Pressed
                              :
                          ButtonState.Released;
-                
-            lastFrame = thisFrame;
-            
         }
 
         /// <summary>
