@@ -1,8 +1,9 @@
 // Stand-in for System.Speech.Recognition, whose served package runs on Windows only; it holds
 // just the members the game calls. The recognizer's culture comes from the environment variable
-// SPEECH_RECOGNIZER_CULTURE (en-US when unset). Its default audio device is standard input: each
-// line is one utterance, and a line that matches a phrase of a loaded grammar (trimmed, in any
-// case) raises SpeechRecognized with that phrase, on the thread that listens.
+// SPEECH_RECOGNIZER_CULTURE (en-US when unset; "none" means no recognizer is installed, and the
+// engine's constructor throws). Its default audio device is standard input: each line is one
+// utterance, and a line that matches a phrase of a loaded grammar (trimmed, in any case) raises
+// SpeechRecognized with that phrase, on the thread that listens.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -90,6 +91,7 @@ namespace System.Speech.Recognition
         public SpeechRecognitionEngine()
         {
             var culture = Environment.GetEnvironmentVariable("SPEECH_RECOGNIZER_CULTURE");
+            if (culture == "none") throw new PlatformNotSupportedException("No recognizer is installed.");
             RecognizerInfo = new RecognizerInfo(CultureInfo.GetCultureInfo(string.IsNullOrEmpty(culture) ? "en-US" : culture));
         }
 

@@ -46,6 +46,17 @@ namespace HeartBEATBoxV.Tests
             return game;
         }
 
+        /// <summary>Says the words to the recognizer, and gives what the game wrote meanwhile.</summary>
+        private static string Say(string words)
+        {
+            return TestGame.CaptureConsole(written =>
+            {
+                TestGame.Say(words);
+                SpinWait.SpinUntil(() => written().Contains("Recognized:"), 1000);
+                Thread.Sleep(100);
+            });
+        }
+
         private static Texture2D Overlay(TestGame game)
         {
             return TestGame.Get<Texture2D>(game, "SFXImage");
@@ -74,6 +85,19 @@ namespace HeartBEATBoxV.Tests
                 Assert.Equal("GameStateNoSpeech", game.State);
                 game.Press(Keys.Escape);
                 Assert.True(game.ExitRequested);
+            }
+        }
+
+        [Fact]
+        public void WithNoRecognizerInstalledTheGameStartsOnNoSpeechAndEnterPlaysTheBattle()
+        {
+            using (var game = StartWithRecognizer("none"))
+            {
+                Assert.Equal("GameStateNoSpeech", game.State);
+                for (int screen = 1; screen <= 4; screen++) game.Press(Keys.Enter);
+                Assert.Equal("GameStateRapBattleA", game.State);
+                game.Press(Keys.Enter);
+                Assert.Equal(1, game.Player.CurrentRapPhrase);
             }
         }
 
@@ -137,10 +161,11 @@ namespace HeartBEATBoxV.Tests
                 game.Step(1500);
                 Assert.True(TestGame.AnyRed(game.Pixels(new Rectangle(580, 120, 120, 60))), "the final word");
 
-                TestGame.Say("FACE ");
-                SpinWait.SpinUntil(() => game.Player.CurrentRapPhrase == 1 && game.Events.NumberOfQueuedEvents() > 0, 5000);
-                Assert.Equal(1, game.Player.CurrentRapPhrase);
+                Assert.Contains("Recognized:face", Say("FACE "));
+                // The recognizer's thread only flags the word; the game moves on in its own Update.
+                Assert.Equal(0, game.Player.CurrentRapPhrase);
                 game.Step(16);
+                Assert.Equal(1, game.Player.CurrentRapPhrase);
                 Assert.NotNull(Overlay(game));
 
                 for (int phrase = 2; phrase <= 8; phrase++) game.Press(Keys.Enter);
@@ -153,12 +178,8 @@ namespace HeartBEATBoxV.Tests
         {
             using (var game = StartBattle())
             {
-                TestGame.CaptureConsole(written =>
-                {
-                    TestGame.Say("taste");
-                    SpinWait.SpinUntil(() => written().Contains("Recognized:taste"), 5000);
-                    Thread.Sleep(200);
-                });
+                Assert.Contains("Recognized:taste", Say("taste"));
+                game.Step(16);
                 Assert.Equal(0, game.Player.CurrentRapPhrase);
             }
         }
@@ -172,6 +193,25 @@ namespace HeartBEATBoxV.Tests
                 game.Step(1500);
                 game.StepUntil(() => TestGame.Get<int>(state, "playerFrame") == 3);
                 Assert.Equal(new Color(224, 192, 96), game.Pixels(new Rectangle(800, 300, 1, 1))[0]);
+            }
+        }
+
+        [Fact]
+        public void ABattleAndScoreEnteredAgainStartAfreshAndTheRecognizerStopsBetween()
+        {
+            using (var game = StartBattle())
+            {
+                game.StepUntil(() => TestGame.Get<int>(Battle, "CurrentTimeStampIndex") == 1);
+                game.Press(Keys.W);
+                Assert.DoesNotContain("Recognized:", Say("face"));
+                for (int n = 1; n <= 12; n++) game.Step(2501);
+                Assert.Equal("GameStatePlayWinMovie", game.State);
+
+                for (int screen = 1; screen <= 3; screen++) game.Press(Keys.Enter);
+                Assert.Equal("GameStateRapBattleA", game.State);
+                Assert.Equal(0, TestGame.Get<int>(Battle, "CurrentTimeStampIndex"));
+                game.Press(Keys.W);
+                Assert.Equal("GameStateScore", game.State);
             }
         }
 

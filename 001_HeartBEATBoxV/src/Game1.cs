@@ -72,18 +72,25 @@ namespace HeartBEATBoxV
 
             
             // The engine is created only to read its culture and is disposed straight away. If no
-            // recognizer is installed, the constructor can throw, and startup fails here.
-            using (var recognizer = new System.Speech.Recognition.SpeechRecognitionEngine())
+            // recognizer is installed, the constructor throws, and the NoSpeech screen is shown.
+            try
             {
-                var recogCulture = recognizer.RecognizerInfo.Culture;
-                Console.WriteLine("Speech Recognition Culture:" + recogCulture.DisplayName);
-
-                // Only an en-GB recognizer on a non-en-GB region counts as a mismatch; every other
-                // pairing is treated as valid.
-                if (recogCulture.Name == "en-GB" && cultureInfo.Name != "en-GB")
+                using (var recognizer = new System.Speech.Recognition.SpeechRecognitionEngine())
                 {
-                    validCulture = false;
+                    var recogCulture = recognizer.RecognizerInfo.Culture;
+                    Console.WriteLine("Speech Recognition Culture:" + recogCulture.DisplayName);
+
+                    // Only an en-GB recognizer on a non-en-GB region counts as a mismatch; every
+                    // other pairing is treated as valid.
+                    if (recogCulture.Name == "en-GB" && cultureInfo.Name != "en-GB")
+                    {
+                        validCulture = false;
+                    }
                 }
+            }
+            catch (PlatformNotSupportedException)
+            {
+                validCulture = false;
             }
 
         }

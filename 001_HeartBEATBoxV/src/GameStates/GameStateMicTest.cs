@@ -31,6 +31,8 @@ namespace HeartBEATBoxV.GameStates
         readonly SpriteBatch m_SpriteBatch;
 
         Microphone m_Microphone;
+        // The microphone that OnActivated started, so OnDeactivated stops that one.
+        Microphone m_StartedMicrophone;
         SpriteFont m_SpriteFont;
         #endregion
         #region Properties
@@ -133,15 +135,16 @@ namespace HeartBEATBoxV.GameStates
             base.OnActivated();
             // Start and Stop are tied to activation; a mic found later in Update is not started
             // here.
-            if (m_Microphone != null)
-                m_Microphone.Start();
+            m_StartedMicrophone = m_Microphone;
+            if (m_StartedMicrophone != null)
+                m_StartedMicrophone.Start();
         }
 
         public override void OnDeactivated()
         {
             base.OnDeactivated();
-            if (m_Microphone != null)
-                m_Microphone.Stop();
+            if (m_StartedMicrophone != null)
+                m_StartedMicrophone.Stop();
         }
 
 

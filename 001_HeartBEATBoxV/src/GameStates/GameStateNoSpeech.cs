@@ -50,10 +50,17 @@ namespace HeartBEATBoxV.GameStates
             // culture is shown.
             RegionCulture = Thread.CurrentThread.CurrentCulture;
             // The engine is created only to read its recognizer culture and is disposed at once;
-            // the constructor throws if no recognizer is installed.
-            using (SpeechRecognitionEngine engine = new SpeechRecognitionEngine())
+            // if no recognizer is installed, the constructor throws and the speech setting stays
+            // empty.
+            try
             {
-                SpeechCulture = engine.RecognizerInfo.Culture;
+                using (SpeechRecognitionEngine engine = new SpeechRecognitionEngine())
+                {
+                    SpeechCulture = engine.RecognizerInfo.Culture;
+                }
+            }
+            catch (System.PlatformNotSupportedException)
+            {
             }
         }
 
@@ -81,10 +88,10 @@ namespace HeartBEATBoxV.GameStates
         public override void Draw(GraphicsDevice graphicsDevice, GameTime gameTime)
         {
             DrawBackground(m_SpriteBatch);
-            // Both cultures are set in Load, so Draw assumes Load has run first.
+            // Both cultures are read in Load, so Draw assumes Load has run first.
             m_SpriteBatch.DrawString(m_SpriteFont, "Region Setting: " + RegionCulture.DisplayName,
                                                     new Vector2(100, 140), Color.White);
-            m_SpriteBatch.DrawString(m_SpriteFont, "Speech Setting: " + SpeechCulture.DisplayName,
+            m_SpriteBatch.DrawString(m_SpriteFont, "Speech Setting: " + SpeechCulture?.DisplayName,
                                                     new Vector2(100, 220), Color.White);
             m_SpriteBatch.DrawString(m_SpriteFont1, "Please ensure that your region and speech settings are identical",
                                                     new Vector2(100, 300), Color.White);

@@ -45,8 +45,8 @@ namespace HeartBEATBoxV.GameStates
         private readonly RapDatabase m_RapDatabase;
 
         /// <summary>
-        /// Static because the speech callback is a static method and reaches the manager, player,
-        /// rap and phrase state only through these fields.
+        /// Static like the player, rap and phrase state, which the static speech callback and
+        /// DetectWord reach only through these fields.
         /// </summary>
         private static SequencedEventManager<IEvent> m_SequencedEventManager;
 
@@ -71,6 +71,12 @@ namespace HeartBEATBoxV.GameStates
 
         // Has the player won the rap
         private static bool HasWonRap;
+
+        /// <summary>
+        /// Set by the speech callback on the recognizer's thread when the current phrase's final
+        /// word is heard; Update then moves on to the next phrase on the game's thread.
+        /// </summary>
+        private static volatile bool m_FinalWordHeard;
 
         // Phases
         private static int CurrentTimeStampIndex;
@@ -120,8 +126,16 @@ namespace HeartBEATBoxV.GameStates
             // the database.
             m_CurrentRap = m_RapDatabase.Raps[player.CurrentRapId];
 
-            // initialise speech
-            m_SpeechRecognitionEngine = new SpeechRecognitionEngine();
+            // initialise speech; with no recognizer installed there is no engine, and Enter alone
+            // moves the battle on.
+            try
+            {
+                m_SpeechRecognitionEngine = new SpeechRecognitionEngine();
+            }
+            catch (System.PlatformNotSupportedException)
+            {
+                m_SpeechRecognitionEngine = null;
+            }
         }
 
         public override void Load(ContentManager content)
@@ -201,6 +215,13 @@ namespace HeartBEATBoxV.GameStates
                 DetectWord();
             }
 
+            if (m_FinalWordHeard)
+            {
+                m_FinalWordHeard = false;
+                DetectWord();
+                var a = m_SequencedEventManager.RaiseEvent<SystemEvents.PlayVFX>(-7, true);
+            }
+
             // Phases
 
             if (inputState.KeyboardState.JustPressed(Microsoft.Xna.Framework.Input.Keys.C))
@@ -239,8 +260,9 @@ namespace HeartBEATBoxV.GameStates
                 var audioTick = MediaPlayer.PlayPosition.TotalMilliseconds;
 
                 // The index stops at the last timestamp, so Sentances must hold at least as many
-                // entries as TimeStampsMs.
-                if ((audioTick > nextLyric) && (CurrentTimeStampIndex < m_RapDatabase.Raps[m_Player.CurrentRapId].RapPhrases[m_Player.CurrentRapPhrase].TimeStampsMs.Count - 1))
+                // entries as TimeStampsMs. Until Update starts this phrase's track, the position is
+                // where the previous track stopped, so the index waits for the track.
+                if (m_SoundTrackIsPlaying && (audioTick > nextLyric) && (CurrentTimeStampIndex < m_RapDatabase.Raps[m_Player.CurrentRapId].RapPhrases[m_Player.CurrentRapPhrase].TimeStampsMs.Count - 1))
                 {
                     CurrentTimeStampIndex++;
                 }
@@ -322,7 +344,8 @@ namespace HeartBEATBoxV.GameStates
             var gb = CreateCustomGrammar(insults);
 
             // The previous engine is disposed before a new one is built, so each activation
-            // listens with a single engine.
+            // listens with a single engine; with no recognizer installed, there is none.
+            if (m_SpeechRecognitionEngine == null) return;
             m_SpeechRecognitionEngine.Dispose();
             m_SpeechRecognitionEngine = new SpeechRecognitionEngine();
 
@@ -356,8 +379,8 @@ namespace HeartBEATBoxV.GameStates
         }
 
         /// <summary>
-        /// Raised by the recognizer, so this can run while Update or Draw is using the same static
-        /// fields.
+        /// Raised by the recognizer on its own thread, so it only flags the final word, and Update
+        /// moves on to the next phrase.
         /// </summary>
         private static void m_SpeechRecognitionEngine_SpeechRecognized(object sender, SpeechRecognizedEventArgs e)
         {
@@ -370,8 +393,7 @@ namespace HeartBEATBoxV.GameStates
             {
                 if (m_CurrentRap.RapPhrases[m_Player.CurrentRapPhrase].RecognizableWords.Contains(e.Result.Text))
                 {
-                    DetectWord();
-                    var a = m_SequencedEventManager.RaiseEvent<SystemEvents.PlayVFX>(-7, true);
+                    m_FinalWordHeard = true;
                 }
             }
         }
@@ -402,22 +424,28 @@ namespace HeartBEATBoxV.GameStates
             System.Console.WriteLine("Rap battle deactivated");
             base.OnDeactivated();
             MediaPlayer.Stop();
+            // The engine stops listening here, and OnActivated builds a new one.
+            m_SpeechRecognitionEngine?.Dispose();
         }
 
         public override void OnActivated()
         {
             base.OnActivated();
 
+            m_SoundTrackIsPlaying = false;
+            HasWonRap = false;
+            m_FinalWordHeard = false;
+
+            // Every activation starts again from the first rap, its first phrase and its first
+            // lyric line.
+            m_Player.CurrentRapId = 0;
+            m_Player.CurrentRapPhrase = 0;
+            CurrentTimeStampIndex = 0;
+            m_CurrentRap = m_RapDatabase.Raps[m_Player.CurrentRapId];
+
             // Music
             m_SoundTrack = m_Content.Load<Microsoft.Xna.Framework.Media.Song>("music/" + m_CurrentRap.RapPhrases[m_Player.CurrentRapPhrase].AudioFile);
             
-            m_SoundTrackIsPlaying = false;
-            HasWonRap = false;
-
-            // Every activation starts again from the first rap and its first phrase.
-            m_Player.CurrentRapId = 0;
-            m_Player.CurrentRapPhrase = 0;
-            m_CurrentRap = m_RapDatabase.Raps[m_Player.CurrentRapId];
             MediaPlayer.Stop();
 
             // Pools the recognizable words of all phrases, and the handler then filters them by

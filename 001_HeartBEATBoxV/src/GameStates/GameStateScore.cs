@@ -133,6 +133,11 @@ namespace HeartBEATBoxV.GameStates
         {
             base.OnActivated();
             System.Console.WriteLine("Activated score");
+            // Each visit starts its timer, crowd sounds and score again from the beginning.
+            craycounter = 0;
+            n = 1;
+            text = "0";
+            score = 0;
         }
     }
 }
