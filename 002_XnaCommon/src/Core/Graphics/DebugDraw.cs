@@ -62,9 +62,9 @@ namespace Xna.Common.Core.Graphics
         {
             // When disabled nothing is queued, so no pool item is taken.
             if (!m_IsEnabled) return;
-            // Passing false means the pool is not grown when exhausted; the cast and field writes
-            // assume an item is returned.
-            var line2D = (Line2D) m_Lines2D.RequestPoolItem(false);
+            // Passing false means the pool is not grown when exhausted; the field writes assume an
+            // item is returned.
+            var line2D = m_Lines2D.RequestPoolItem(false);
             line2D.StartPoint = line.StartPoint;
             line2D.EndPoint = line.EndPoint;
             line2D.Color = color;
@@ -74,7 +74,7 @@ namespace Xna.Common.Core.Graphics
         public void AddLine(Vector2 startPoint, Vector2 endPoint, Color color)
         {
             if (!m_IsEnabled) return;
-            var line2D = (Line2D)m_Lines2D.RequestPoolItem(false);
+            var line2D = m_Lines2D.RequestPoolItem(false);
             line2D.StartPoint = startPoint;
             line2D.EndPoint = endPoint;
             line2D.Color = color;
@@ -200,7 +200,7 @@ namespace Xna.Common.Core.Graphics
             }
 
             // Unlike AddLine, this request allows the pool to grow.
-            var ellipse2D = (Ellipse2D)m_Ellipses.RequestPoolItem(true);
+            var ellipse2D = m_Ellipses.RequestPoolItem(true);
             ellipse2D.Position = new Vector2(x, y);
             ellipse2D.Points = points;
             m_ActiveEllipsesList.Add(ellipse2D);

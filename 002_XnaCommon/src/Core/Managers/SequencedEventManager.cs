@@ -33,8 +33,7 @@ namespace Xna.Common.Core.Managers
 
         private IEvent CreateEvent<K>() where K : IEvent, new()
         {
-            var myevent = new K();
-            return myevent;
+            return new K();
         }
 
         public List<T> ActiveEvents
@@ -97,7 +96,7 @@ namespace Xna.Common.Core.Managers
         /// </summary>
         public T RaiseEvent(int eventId, bool increasePoolIfExhaused)
         {
-            var eventItem = (IEvent)m_EventPoolStore.RequestPoolItem(eventId, increasePoolIfExhaused);
+            var eventItem = m_EventPoolStore.RequestPoolItem(eventId, increasePoolIfExhaused);
             if (eventItem != null)
             {
                 m_EventQueue.Enqueue((T)eventItem);
@@ -110,7 +109,7 @@ namespace Xna.Common.Core.Managers
         /// </summary>
         public S RaiseEvent<S>(int eventId, bool increasePoolIfExhaused)
         {
-            var eventItem = (IEvent)m_EventPoolStore.RequestPoolItem(eventId, increasePoolIfExhaused);
+            var eventItem = m_EventPoolStore.RequestPoolItem(eventId, increasePoolIfExhaused);
             if (eventItem != null)
             {
                 m_EventQueue.Enqueue((T)eventItem);
@@ -181,9 +180,7 @@ namespace Xna.Common.Core.Managers
             foreach (var eventId in m_EventMap.Keys)
             {
                 var myEventListeners = m_EventMap[eventId];
-                var contains = myEventListeners.Contains(myListener);
-
-                if (contains)
+                if (myEventListeners.Contains(myListener))
                 {
                     totalCount++;
                 }

@@ -53,8 +53,7 @@ namespace Xna.Common.Core.Serialization
             // FileMode.Open throws if the file does not exist.
             using (var stream = new FileStream(fullPath, FileMode.Open))
             {
-                var obj = XmlDeserialize<T>(stream);
-                return obj;
+                return XmlDeserialize<T>(stream);
             }
         }
     }
