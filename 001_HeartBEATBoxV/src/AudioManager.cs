@@ -203,14 +203,14 @@ namespace HeartBEATBoxV
                     break;
                 case SystemEventsEnum.PlaySFX:
                     var playSFXEvent = myEvent as SystemEvents.PlaySFX;
-                    if(playSFXEvent.soundType == 1)
+                    if(playSFXEvent.soundType == (int)PlaySoundType.Melodic)
                     {
-                        // soundType 1 plays SFX/cray0 plus the id. Game1 also shows the matching
+                        // Melodic plays SFX/cray0 plus the id. Game1 also shows the matching
                         // sprite for the same event.
                         PlayCray((int)playSFXEvent.soundId);
                     }
 
-                    if( playSFXEvent.soundType == 2)
+                    if( playSFXEvent.soundType == (int)PlaySoundType.Horn)
                     {
                         PlaySFX("SFX/checkyourself");
                     }

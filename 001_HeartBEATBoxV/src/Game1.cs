@@ -394,7 +394,7 @@ namespace HeartBEATBoxV
             else if (myEvent is SystemEvents.PlaySFX)
             {
                 var playSFX = myEvent as SystemEvents.PlaySFX;
-                if(playSFX.soundType == 1)
+                if(playSFX.soundType == (int)PlaySoundType.Melodic)
                 {
                     // A new Random is seeded from the clock on each event. Events in the same tick
                     // can get the same position and rotation.

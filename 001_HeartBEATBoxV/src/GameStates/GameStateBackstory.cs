@@ -79,7 +79,7 @@ namespace HeartBEATBoxV.GameStates
             // therefore keeps asking to go to the menu until the state machine switches away.
             if (inputState.KeyboardState.JustPressed(Keys.S) || inputState.KeyboardState.JustPressed(Keys.Enter) || timer > 20000)  
             {
-                SystemEvents.ChangeGameState systemEvent = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>(-2, true);
+                SystemEvents.ChangeGameState systemEvent = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
                 systemEvent.DestinationGameState = (int)ValidGameStates.MainMenuScreen;
             }
         }

@@ -82,14 +82,14 @@ namespace HeartBEATBoxV.GameStates
             if (inputState.KeyboardState.JustPressed(Keys.S) ||
                inputState.KeyboardState.JustPressed(Keys.Enter))
             {
-                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>(-2, true);
+                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
                 e.DestinationGameState = (int)ValidGameStates.PlayIntroMovie;
             }
 
             if (inputState.KeyboardState.JustPressed(Keys.Q) ||
                inputState.KeyboardState.JustPressed(Keys.Escape))
             {
-                var f = m_SequencedEventManager.RaiseEvent<SystemEvents.QuitGame>(-1, true);
+                var f = m_SequencedEventManager.RaiseEvent<SystemEvents.QuitGame>((int)SystemEventsEnum.QuitGame, true);
             }
         }
 

@@ -69,7 +69,7 @@ namespace HeartBEATBoxV.GameStates
             m_Microphone = Microphone.Default;
             if(m_Microphone != null && (inputState.KeyboardState.JustPressed(Keys.Enter)))
             {
-                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>(-2, true);
+                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
                 e.DestinationGameState = (int)ValidGameStates.MainMenuScreen;
             }
 
@@ -88,7 +88,7 @@ namespace HeartBEATBoxV.GameStates
                 //Play a sfx to fit the situation
                 if (!playedSFX)
                 {
-                    var sfxE = m_SequencedEventManager.RaiseEvent<SystemEvents.PlaySFX>(-5, true);
+                    var sfxE = m_SequencedEventManager.RaiseEvent<SystemEvents.PlaySFX>((int)SystemEventsEnum.PlaySFX, true);
                     sfxE.soundType = (int)PlaySoundType.Horn;
                     playedSFX = true;
                 }
@@ -102,7 +102,7 @@ namespace HeartBEATBoxV.GameStates
                     var rand = new Random();
                     // Next's upper bound is exclusive, so the sound id is between 1 and 11.
                     var rand2 = rand.Next(1, 12);
-                    var sfxE = m_SequencedEventManager.RaiseEvent<SystemEvents.PlaySFX>(-5, true);
+                    var sfxE = m_SequencedEventManager.RaiseEvent<SystemEvents.PlaySFX>((int)SystemEventsEnum.PlaySFX, true);
                     sfxE.soundType = (int)PlaySoundType.Melodic;
                     sfxE.soundId = rand2;
                     playedSFX = true;

@@ -66,7 +66,7 @@ namespace HeartBEATBoxV.GameStates
             //If the video has stopped playing move on to the speech check
             else if (videoPlayer.State == MediaState.Stopped)
             {
-                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>(-2, true);
+                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
                 e.DestinationGameState = (int)ValidGameStates.BattleA;
                 // Returning here stops the Enter check below from raising a second state change in
                 // the same frame.
@@ -75,7 +75,7 @@ namespace HeartBEATBoxV.GameStates
             // Enter skips the video; this can fire in the same frame as the first Play call.
             if (inputState.KeyboardState.JustPressed(Keys.Enter))
             {
-                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>(-2, true);
+                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
                 e.DestinationGameState = (int)ValidGameStates.BattleA;
             }
 

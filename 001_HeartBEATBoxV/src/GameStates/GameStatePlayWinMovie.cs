@@ -24,8 +24,8 @@ namespace HeartBEATBoxV.GameStates
     class GameStatePlayWinMovie : GameStateBase
     {
         /// <summary>
-        /// Plays the closing movie once per activation, then returns to state 1 when the movie ends
-        /// or Enter is pressed.
+        /// Plays the closing movie once per activation, then returns to the main menu when the movie
+        /// ends or Enter is pressed.
         /// </summary>
         public override IEnumerable<IUIElement> UserInterfaceElements { get; set; }
 
@@ -86,8 +86,8 @@ namespace HeartBEATBoxV.GameStates
                 // end the state at once.
                 if (videoPlayer.State == MediaState.Stopped)
                 {
-                    var ee = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>(-2, true);
-                    ee.DestinationGameState = 1;
+                    var ee = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
+                    ee.DestinationGameState = (int)ValidGameStates.MainMenuScreen;
                     // Returning here stops the Enter check from raising a second state change in
                     // the same frame.
                     return;
@@ -97,8 +97,8 @@ namespace HeartBEATBoxV.GameStates
             // Next state if enter is pressed
             if (inputState.KeyboardState.JustPressed(Microsoft.Xna.Framework.Input.Keys.Enter))
             {
-                var ee = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>(-2, true);
-                ee.DestinationGameState = 1; // Menu
+                var ee = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
+                ee.DestinationGameState = (int)ValidGameStates.MainMenuScreen;
             }
 
         }

@@ -219,14 +219,14 @@ namespace HeartBEATBoxV.GameStates
             {
                 m_FinalWordHeard = false;
                 DetectWord();
-                var a = m_SequencedEventManager.RaiseEvent<SystemEvents.PlayVFX>(-7, true);
+                var a = m_SequencedEventManager.RaiseEvent<SystemEvents.PlayVFX>((int)SystemEventsEnum.PlayVFX, true);
             }
 
             // Phases
 
             if (inputState.KeyboardState.JustPressed(Microsoft.Xna.Framework.Input.Keys.C))
             {
-                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.PlayVFX>(-7, true);
+                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.PlayVFX>((int)SystemEventsEnum.PlayVFX, true);
             }
 
             // VO and Music
@@ -243,9 +243,9 @@ namespace HeartBEATBoxV.GameStates
             if (inputState.KeyboardState.JustPressed(Microsoft.Xna.Framework.Input.Keys.W) || HasWonRap)
             {
                 System.Console.WriteLine("raise won rap event");
-                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>(-2, true);
+                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
 
-                e.DestinationGameState = 3;
+                e.DestinationGameState = (int)ValidGameStates.ScoreScreen;
             }
 
         }

@@ -17,7 +17,7 @@ namespace HeartBEATBoxV.GameStates
 
     /// <summary>
     /// Score screen: shows a changing hex number and raises a crowd sound every 2.5 seconds, then
-    /// moves to state 7.
+    /// moves to the win movie.
     /// </summary>
     class GameStateScore : GameStateBase
     {
@@ -64,15 +64,15 @@ namespace HeartBEATBoxV.GameStates
             {
                 if (n > 11)
                 {
-                    var ee = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>(-2, true);
-                    ee.DestinationGameState = 7;
+                    var ee = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
+                    ee.DestinationGameState = (int)ValidGameStates.PlayWinMovie;
                 }
                 else
                 {
 
                     craycounter = 0;
                     // Sound effect
-                    var smg = m_SequencedEventManager.RaiseEvent<SystemEvents.PlaySFX>(-5, true);
+                    var smg = m_SequencedEventManager.RaiseEvent<SystemEvents.PlaySFX>((int)SystemEventsEnum.PlaySFX, true);
                     smg.soundType = (int)PlaySoundType.Melodic;
                     // n goes from 1 to 11, giving one sound id per 2.5 s step, which is about 27.5
                     // s before the change.
@@ -88,8 +88,8 @@ namespace HeartBEATBoxV.GameStates
             // Next state if enter is pressed
             if (inputState.KeyboardState.JustPressed(Microsoft.Xna.Framework.Input.Keys.Enter))
             {
-                var ee = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>(-2, true);
-                ee.DestinationGameState = 7;
+                var ee = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
+                ee.DestinationGameState = (int)ValidGameStates.PlayWinMovie;
             }
 
 
