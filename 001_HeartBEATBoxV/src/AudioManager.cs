@@ -91,7 +91,7 @@ namespace HeartBEATBoxV
             // 0.19.
             var randomPitch = (float)(randomizer.Next(0, 200) - 100) / 100;
             var volume = 1.0f;
-            var panning = (float)((randomizer.Next(0, 40) - 20)/100f);
+            var panning = (randomizer.Next(0, 40) - 20)/100f;
 
             // Next(0, 4) gives 0 to 3, so ThunderClap comes up twice as often as each of the other
             // two sounds.
@@ -199,7 +199,7 @@ namespace HeartBEATBoxV
             {
                 case SystemEventsEnum.PlayMusic:
                     var playMusicEvent = myEvent as SystemEvents.PlayMusic;
-                    PlayMusic((int)playMusicEvent.trackId);
+                    PlayMusic(playMusicEvent.trackId);
                     break;
                 case SystemEventsEnum.PlaySFX:
                     var playSFXEvent = myEvent as SystemEvents.PlaySFX;
@@ -207,7 +207,7 @@ namespace HeartBEATBoxV
                     {
                         // Melodic plays SFX/cray0 plus the id. Game1 also shows the matching
                         // sprite for the same event.
-                        PlayCray((int)playSFXEvent.soundId);
+                        PlayCray(playSFXEvent.soundId);
                     }
 
                     if( playSFXEvent.soundType == (int)PlaySoundType.Horn)

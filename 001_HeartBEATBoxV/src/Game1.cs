@@ -43,8 +43,8 @@ namespace HeartBEATBoxV
         private Color CrayColor = new Color(255, 255, 255, 96);
 
         private int CrayTimer = 0;
-        private float n1;
-        private float n2;
+        private float CrayX;
+        private float CrayY;
         private float rot;
         private Rectangle srcRect;
 
@@ -360,7 +360,7 @@ namespace HeartBEATBoxV
             {
                 // The origin is the top-left corner, so the rotation of up to ±40° turns the image
                 // about its corner rather than its centre.
-                m_SpriteBatch.Draw(SFXImage, new Vector2(n1, n2), srcRect, CrayColor,
+                m_SpriteBatch.Draw(SFXImage, new Vector2(CrayX, CrayY), srcRect, CrayColor,
                rot, new Vector2(0, 0), 1f, SpriteEffects.None, 1f);
             }
 
@@ -399,8 +399,8 @@ namespace HeartBEATBoxV
                     // A new Random is seeded from the clock on each event. Events in the same tick
                     // can get the same position and rotation.
                     var randomizer = new Random();
-                    n1 = randomizer.Next(100, 1000);
-                    n2 = randomizer.Next(400, 500);
+                    CrayX = randomizer.Next(100, 1000);
+                    CrayY = randomizer.Next(400, 500);
                     rot = (float) (randomizer.Next(-40, 40) * (Math.PI / 180));
                     // soundId picks the image name directly, so the same cray number selects both
                     // the sprite here and the sound in AudioManager.
@@ -413,8 +413,8 @@ namespace HeartBEATBoxV
             else if(myEvent is SystemEvents.PlayVFX)
             {
                 var randomizer = new Random();
-                n1 = randomizer.Next(100, 1000);
-                n2 = randomizer.Next(400, 500);
+                CrayX = randomizer.Next(100, 1000);
+                CrayY = randomizer.Next(400, 500);
                 rot = (float)(randomizer.Next(-40, 40) * (Math.PI / 180));
                 // The upper bound is exclusive, so this picks cray01 to cray011. Every one of
                 // those names must exist as content.

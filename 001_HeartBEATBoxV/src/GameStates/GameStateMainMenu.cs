@@ -40,7 +40,7 @@ namespace HeartBEATBoxV.GameStates
 
         Texture2D pressStart;
 
-        float r = 0;
+        float pulseAngle = 0;
         #endregion
         #region Properties
 
@@ -89,7 +89,7 @@ namespace HeartBEATBoxV.GameStates
             if (inputState.KeyboardState.JustPressed(Keys.Q) ||
                inputState.KeyboardState.JustPressed(Keys.Escape))
             {
-                var f = m_SequencedEventManager.RaiseEvent<SystemEvents.QuitGame>((int)SystemEventsEnum.QuitGame, true);
+                m_SequencedEventManager.RaiseEvent<SystemEvents.QuitGame>((int)SystemEventsEnum.QuitGame, true);
             }
         }
 
@@ -128,19 +128,19 @@ namespace HeartBEATBoxV.GameStates
             m_SpriteBatch.Draw(m_Background3, new Vector2(rectC.X, 0), new Rectangle(0, 0, 1366, 768), Color.White);
             m_SpriteBatch.Draw(m_Background3, new Rectangle(0, 0, rectC.X, 768), new Rectangle(1366-rectC.X, 0, rectC.X, 768), Color.White);
 
-            // r is an angle in degrees growing by elapsed ms / 1.5, so one full sine cycle takes
-            // 360 * 1.5 = 540 ms.
-            r += (float)gameTime.ElapsedGameTime.Milliseconds / 1.5f;
+            // The pulse angle is in degrees, growing by elapsed ms / 1.5, so one full sine cycle
+            // takes 360 * 1.5 = 540 ms.
+            pulseAngle += gameTime.ElapsedGameTime.Milliseconds / 1.5f;
 
             // offset swings between -20 and 20; the foreground is inset by half the offset on each
             // side, so it grows and shrinks by up to 20 pixels.
-            double offset = System.Math.Sin((double)r * (System.Math.PI / 180.0)) * 20.0f;
+            double offset = System.Math.Sin(pulseAngle * (System.Math.PI / 180.0)) * 20.0f;
 
             m_SpriteBatch.Draw(m_Background4, new Rectangle((int)(offset / 2.0f), (int)(offset / 2.0f), 1366 - (int)offset, 768 - (int)offset), new Rectangle(0, 0,1366, 768), Microsoft.Xna.Framework.Color.White);
 
             // Alpha goes negative for half of each cycle; the Color constructor clamps it to 0, so
             // the prompt is hidden for half the time.
-            double alpha = System.Math.Sin((double)r * (System.Math.PI / 180.0)) * 255.0f;
+            double alpha = System.Math.Sin(pulseAngle * (System.Math.PI / 180.0)) * 255.0f;
 
             Microsoft.Xna.Framework.Color c = new Microsoft.Xna.Framework.Color(255, 255, 255, (int)alpha);
 

@@ -101,10 +101,9 @@ namespace HeartBEATBoxV.GameStates
                 {
                     var rand = new Random();
                     // Next's upper bound is exclusive, so the sound id is between 1 and 11.
-                    var rand2 = rand.Next(1, 12);
                     var sfxE = m_SequencedEventManager.RaiseEvent<SystemEvents.PlaySFX>((int)SystemEventsEnum.PlaySFX, true);
                     sfxE.soundType = (int)PlaySoundType.Melodic;
-                    sfxE.soundId = rand2;
+                    sfxE.soundId = rand.Next(1, 12);
                     playedSFX = true;
                 }
                 DrawBackground(m_SpriteBatch);

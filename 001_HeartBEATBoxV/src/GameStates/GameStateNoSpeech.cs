@@ -73,7 +73,7 @@ namespace HeartBEATBoxV.GameStates
         {
             if (inputState.KeyboardState.JustPressed(Keys.Escape))
             {
-                var f = m_SequencedEventManager.RaiseEvent<SystemEvents.QuitGame>((int)SystemEventsEnum.QuitGame, true);
+                m_SequencedEventManager.RaiseEvent<SystemEvents.QuitGame>((int)SystemEventsEnum.QuitGame, true);
             }
 
             // Enter goes on to the MicTest (device check) state rather than retrying, and Escape

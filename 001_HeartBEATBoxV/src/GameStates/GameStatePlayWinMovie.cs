@@ -19,14 +19,11 @@ namespace HeartBEATBoxV.GameStates
     using HeartBEATBoxV.Gameplay;
 
     /// <summary>
-    /// Plays the win movie
+    /// Plays the closing movie once per activation, then returns to the main menu when the movie
+    /// ends or Enter is pressed.
     /// </summary>
     class GameStatePlayWinMovie : GameStateBase
     {
-        /// <summary>
-        /// Plays the closing movie once per activation, then returns to the main menu when the movie
-        /// ends or Enter is pressed.
-        /// </summary>
         public override IEnumerable<IUIElement> UserInterfaceElements { get; set; }
 
         // Params from the main constructor
@@ -86,8 +83,8 @@ namespace HeartBEATBoxV.GameStates
                 // end the state at once.
                 if (videoPlayer.State == MediaState.Stopped)
                 {
-                    var ee = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
-                    ee.DestinationGameState = (int)ValidGameStates.MainMenuScreen;
+                    var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
+                    e.DestinationGameState = (int)ValidGameStates.MainMenuScreen;
                     // Returning here stops the Enter check from raising a second state change in
                     // the same frame.
                     return;
@@ -97,8 +94,8 @@ namespace HeartBEATBoxV.GameStates
             // Next state if enter is pressed
             if (inputState.KeyboardState.JustPressed(Microsoft.Xna.Framework.Input.Keys.Enter))
             {
-                var ee = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
-                ee.DestinationGameState = (int)ValidGameStates.MainMenuScreen;
+                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
+                e.DestinationGameState = (int)ValidGameStates.MainMenuScreen;
             }
 
         }

@@ -219,14 +219,14 @@ namespace HeartBEATBoxV.GameStates
             {
                 m_FinalWordHeard = false;
                 DetectWord();
-                var a = m_SequencedEventManager.RaiseEvent<SystemEvents.PlayVFX>((int)SystemEventsEnum.PlayVFX, true);
+                m_SequencedEventManager.RaiseEvent<SystemEvents.PlayVFX>((int)SystemEventsEnum.PlayVFX, true);
             }
 
             // Phases
 
             if (inputState.KeyboardState.JustPressed(Microsoft.Xna.Framework.Input.Keys.C))
             {
-                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.PlayVFX>((int)SystemEventsEnum.PlayVFX, true);
+                m_SequencedEventManager.RaiseEvent<SystemEvents.PlayVFX>((int)SystemEventsEnum.PlayVFX, true);
             }
 
             // VO and Music

@@ -33,7 +33,7 @@ namespace HeartBEATBoxV.GameStates
         private SpriteFont SpriteFont;
         private int craycounter = 0;
 
-        int n = 1;
+        int craySoundId = 1;
         string text = "0";
 
         public GameStateScore(int id, SequencedEventManager<IEvent> sequencedEventManager, Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch, Player player)
@@ -58,27 +58,27 @@ namespace HeartBEATBoxV.GameStates
         {
             craycounter += gameTime.ElapsedGameTime.Milliseconds;
 
-            // Once n exceeds 11 the timer is never reset, so the state change is raised on each
-            // Update until the state is left.
+            // Once craySoundId exceeds 11 the timer is never reset, so the state change is raised
+            // on each Update until the state is left.
             if (craycounter > 2500)
             {
-                if (n > 11)
+                if (craySoundId > 11)
                 {
-                    var ee = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
-                    ee.DestinationGameState = (int)ValidGameStates.PlayWinMovie;
+                    var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
+                    e.DestinationGameState = (int)ValidGameStates.PlayWinMovie;
                 }
                 else
                 {
 
                     craycounter = 0;
                     // Sound effect
-                    var smg = m_SequencedEventManager.RaiseEvent<SystemEvents.PlaySFX>((int)SystemEventsEnum.PlaySFX, true);
-                    smg.soundType = (int)PlaySoundType.Melodic;
-                    // n goes from 1 to 11, giving one sound id per 2.5 s step, which is about 27.5
-                    // s before the change.
-                    smg.soundId = n;
+                    var sfxE = m_SequencedEventManager.RaiseEvent<SystemEvents.PlaySFX>((int)SystemEventsEnum.PlaySFX, true);
+                    sfxE.soundType = (int)PlaySoundType.Melodic;
+                    // craySoundId goes from 1 to 11, giving one sound id per 2.5 s step, which is
+                    // about 27.5 s before the change.
+                    sfxE.soundId = craySoundId;
 
-                    n++;
+                    craySoundId++;
 
 
                 }
@@ -88,8 +88,8 @@ namespace HeartBEATBoxV.GameStates
             // Next state if enter is pressed
             if (inputState.KeyboardState.JustPressed(Microsoft.Xna.Framework.Input.Keys.Enter))
             {
-                var ee = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
-                ee.DestinationGameState = (int)ValidGameStates.PlayWinMovie;
+                var e = m_SequencedEventManager.RaiseEvent<SystemEvents.ChangeGameState>((int)SystemEventsEnum.ChangeGameState, true);
+                e.DestinationGameState = (int)ValidGameStates.PlayWinMovie;
             }
 
 
@@ -105,9 +105,9 @@ namespace HeartBEATBoxV.GameStates
             // updates in irregular bursts.
             if (craycounter % 12 == 0)
             {
-                // Hex of score times 25768 plus n, e.g. score 2 and n 1 gives 51537, written as
-                // C951.
-                text = ((score * 25768) + n).ToString("X");
+                // Hex of score times 25768 plus the sound id, e.g. score 2 and id 1 gives 51537,
+                // written as C951.
+                text = ((score * 25768) + craySoundId).ToString("X");
 
             }
 
@@ -135,7 +135,7 @@ namespace HeartBEATBoxV.GameStates
             System.Console.WriteLine("Activated score");
             // Each visit starts its timer, crowd sounds and score again from the beginning.
             craycounter = 0;
-            n = 1;
+            craySoundId = 1;
             text = "0";
             score = 0;
         }
